@@ -77,6 +77,7 @@ public class Player : MonoBehaviour {
 		Leaderboard.active = true;
 		yield return new WaitForSeconds(2);
 		Leaderboard.active = true;
+		global::Leaderboard.Display = true;
 	}
 	
 	public virtual void OnGUI() {
