@@ -36,6 +36,7 @@ public class CrateAI : MonoBehaviour {
 	}
 	
 	public virtual IEnumerator HalfSpeed() {
+		GaveEffect = true;
 		Time.timeScale = 0.3f;
 		yield return new WaitForSeconds(EffectTime);
 		Time.timeScale = 1;
