@@ -105,12 +105,14 @@ public static class Program {
 					MainMenuLVL = "Main", DreamloWebServiceURL = DreamloURL, MouseOverSound = Clip("over"), MouseClick = Clip("click")
 				}));
 			}
-		Menu_Text find(string button) => texts.FirstOrDefault(t => t.Button == button);
+		var showScores = texts.First(t => t.Button == "ShowScores");
+		var submitScore = texts.FirstOrDefault(t => t.Button == "SubmitScore");
+		var userName = texts.FirstOrDefault(t => t.Button == "UserName");
 		foreach (var text in texts) {
-			text.ScoreText = find("ShowScores").guiText;
-			text.SendText = find("SubmitScore")?.guiText;
-			text.SendScoreOBJ = find("SubmitScore");
-			text.UserNameOBJ = find("UserName") ?? text;
+			text.ScoreText = showScores.guiText;
+			text.SendText = submitScore?.guiText;
+			text.SendScoreOBJ = submitScore;
+			text.UserNameOBJ = userName ?? text;
 		}
 		return panels[3];
 	}
