@@ -153,6 +153,9 @@ public class GameTests {
 		Assert.True(Player.ActualHitAlpha > 1);
 		Command("wait 1");
 		Assert.True(Player.ActualHitAlpha < 1);
+		Put("Cloud", Player.transform.position);
+		Assert.True(System.Threading.Tasks.Task.Run(() => Command("wait 2")).Wait(5000));
+		Assert.True(Player.ActualHitAlpha > 1);
 	}
 
 	[Fact]

@@ -107,6 +107,7 @@ public class Player : MonoBehaviour {
 			if (StopCloud) {
 				yield return new WaitForSeconds(0.1f);
 				ActualHitAlpha -= 0.1f;
-			}
+			} else
+				yield break;
 	}
 }
