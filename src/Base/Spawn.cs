@@ -44,19 +44,19 @@ public class Spawn : MonoBehaviour {
 	}
 	
 	public virtual void SpawnCrate() {
-		int cratee = UnityEngine.Random.Range(0, Crates.Length);
-		int Cratespawn = UnityEngine.Random.Range(0, CrateSpawns.Length);
-		Transform crateinstant = (Transform)GameObject.Instantiate(Crates[cratee], CrateSpawns[Cratespawn].position, CrateSpawns[Cratespawn].rotation);
+		int crate = UnityEngine.Random.Range(0, Crates.Length);
+		int crateSpawn = UnityEngine.Random.Range(0, CrateSpawns.Length);
+		GameObject.Instantiate(Crates[crate], CrateSpawns[crateSpawn].position, CrateSpawns[crateSpawn].rotation);
 	}
 	
 	public virtual void SpawnBird() {	
 		int number = UnityEngine.Random.Range(0, BirdSpawns.Length);
-		Transform instant = (Transform)GameObject.Instantiate(BirdInstant, BirdSpawns[number].position, BirdSpawns[number].rotation);
+		GameObject.Instantiate(BirdInstant, BirdSpawns[number].position, BirdSpawns[number].rotation);
 	}
 	
 	public virtual void SpawnCloud() {
-		int cloudinstant = UnityEngine.Random.Range(0, CloudsInstant.Length);
+		int cloud = UnityEngine.Random.Range(0, CloudsInstant.Length);
 		int number = UnityEngine.Random.Range(0, CloudSpawns.Length);
-		Transform cloudspawn = (Transform)GameObject.Instantiate(CloudsInstant[cloudinstant], CloudSpawns[number].position, CloudSpawns[number].rotation);	
+		GameObject.Instantiate(CloudsInstant[cloud], CloudSpawns[number].position, CloudSpawns[number].rotation);	
 	}
 }
