@@ -67,8 +67,6 @@ public class Leaderboard : MonoBehaviour {
 	public virtual IEnumerator Send() {
 		if (UserName == null)
 			UserName = "No Name";
-		else
-			UserName = UserName;
 		WWW www = new WWW(DreamloWebServiceURL + PrivateCode + "/add/" + System.Uri.EscapeDataString(UserName) + "/" + PlayerFind.CurScore.ToString());
 		yield return www;
 		Debug.Log("Sent " + DreamloWebServiceURL + "/add/" + UserName + "/" + PlayerFind.CurScore.ToString());

@@ -111,8 +111,6 @@ public class Menu_Text : MonoBehaviour {
 	public virtual IEnumerator SendScore() {
 		if (PlayerName == null)
 			PlayerName = "No Name";	
-		else
-			PlayerName = PlayerName;
 		WWW send = new WWW(DreamloWebServiceURL + PrivateCode + "/add/" + System.Uri.EscapeDataString(UserName ?? string.Empty) + "/" + PlayerFind.CurScore.ToString());	
 		yield return send;
 		SendString = "Sent";	
