@@ -39,8 +39,8 @@ public class Player : MonoBehaviour {
 			transform.localPosition = pos;
 		}
 		if (!Died) {
-			for (int l = 0; l < Input.touchCount; l++) {
-				Touch touch = Input.GetTouch(l);
+			for (int i = 0; i < Input.touchCount; i++) {
+				Touch touch = Input.GetTouch(i);
 				if (touch.phase != TouchPhase.Ended && touch.phase != TouchPhase.Canceled)
 					rigidbody2D.AddForce(transform.up * MobileForce);
 			}
